@@ -182,13 +182,12 @@ namespace launcher
 				if(HasInternetConnection == true) {
 					webBrowser.Navigate(startUrl);
 				} else {
-					// The offline page is resolved against the working directory, not OsPath.
-					webBrowser.Navigate("file:///" + Directory.GetCurrentDirectory() + "/" + offlineUrl);
+					webBrowser.Navigate("file:///" + ParseConfig.AddOsPath(offlineUrl));
 				}
 				
 			} catch{
 				try{
-					webBrowser.Navigate("file:///" + Directory.GetCurrentDirectory() + "/" + offlineUrl);
+					webBrowser.Navigate("file:///" + ParseConfig.AddOsPath(offlineUrl));
 				} catch{
 					webBrowser.Dispose();
 					webBrowser = null;
@@ -228,7 +227,7 @@ namespace launcher
 					dlcMod.StartInfo.RedirectStandardOutput = true;
 					string executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "/../../../";
 					
-					dlcMod.StartInfo.Arguments += "-mount=" + executablePath;
+					dlcMod.StartInfo.Arguments += " -mount=" + executablePath;
 					
 					dlcMod.Start();
 					// Stdout is read to the end before WaitForExit, so a full output pipe cannot
@@ -533,8 +532,8 @@ namespace launcher
 					string executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "/../../../";
 					myArgs = myArgs + " -mount=" + executablePath;
 					
-					// The launch target is relative to OsPath. The link type in the browser
-					// navigates to "arg" unchanged.
+					// The launch target is relative to OsPath. The link type hands "arg" on
+					// unchanged.
 					myProcess.StartInfo.FileName = ParseConfig.AddOsPath((string)th["arg"]);
 					
 					// args
@@ -548,7 +547,7 @@ namespace launcher
 					// if webbrowser is not active or if the url is determined to be opened externaly
 					if ((th.ContainsKey("external") && (bool)th["external"] == true) || webBrowser == null) {
 						Process link = new Process();
-						link.StartInfo.FileName = ParseConfig.AddOsPath((string)th["arg"]);
+						link.StartInfo.FileName = (string)th["arg"];
 						link.Start();
 					} else {
 						// navigating webbrowser to target

@@ -27,6 +27,16 @@ namespace launcher
 		
 		public void InitializeComponent(Hashtable Config)
 		{
+			SuspendLayout();
+			
+			ParseConfig.SetBackground(Config, this);
+			ParseConfig.SetSize(Config, this);
+			Name = "SettingsForm";
+			ParseConfig.SetText(Config, this);
+			
+			Load += new EventHandler(LoadSettingsForm);
+			ResumeLayout(false);
+			PerformLayout();
 		}
 
 		void LoadSettingsForm(object sender, EventArgs e)
