@@ -16,6 +16,8 @@ namespace launcher.Tests
 		public static LauncherForm Build(string config)
 		{
 			Directory.CreateDirectory(BasePath + "launcher");
+			// LauncherForm's constructor leaves the config open, so it is replaced rather than rewritten.
+			File.Delete(BasePath + "launcher/maclauncher.cfg");
 			File.WriteAllText(BasePath + "launcher/maclauncher.cfg", config);
 			return new LauncherForm();
 		}
