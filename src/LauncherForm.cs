@@ -44,6 +44,7 @@ namespace launcher
 			StreamReader reader = File.OpenText(ParseConfig.AddOsPath("launcher/maclauncher.cfg"));
 			string myConfig = "";
 			myConfig = reader.ReadToEnd();
+			reader.Close();
 			// create the form according to the config file
 			InitializeComponent(myConfig);
 		}
@@ -227,7 +228,7 @@ namespace launcher
 					dlcMod.StartInfo.RedirectStandardOutput = true;
 					string executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "/../../../";
 					
-					dlcMod.StartInfo.Arguments += " -mount=" + executablePath;
+					dlcMod.StartInfo.Arguments += " -mount=\"" + executablePath + "\"";
 					
 					dlcMod.Start();
 					// Stdout is read to the end before WaitForExit, so a full output pipe cannot
@@ -388,18 +389,18 @@ namespace launcher
 				
 				Mods[im++] = "default";
 				foreach(FileInfo mods in modFileInfo) {
-					FileStream modStream = mods.Open( FileMode.Open );
+					FileStream modStream = mods.Open( FileMode.Open, FileAccess.Read );
 					
 					if( modStream.CanRead ) {
 						byte[] readBuffer = new byte[modStream.Length];
 						int fileLength = modStream.Read(readBuffer, 0, (int)modStream.Length);
 						string fileContent = System.Text.Encoding.ASCII.GetString(readBuffer);
 						// The display name is the text between the first two double quotes after
-						// the first "name". For example, name = "Big" gives Big.
+						// the first "name". For example, name = "Big" gives Big; without them the name is empty.
 						int nameStart = fileContent.IndexOf("name");
-						int nameBegin = fileContent.IndexOf("\"", nameStart);
-						int nameEnd = fileContent.IndexOf("\"", nameBegin+1);
-						string theModName = fileContent.Substring(nameBegin + 1, nameEnd - nameBegin - 1);
+						int nameBegin = nameStart < 0 ? -1 : fileContent.IndexOf("\"", nameStart);
+						int nameEnd = nameBegin < 0 ? -1 : fileContent.IndexOf("\"", nameBegin+1);
+						string theModName = nameEnd < 0 ? "" : fileContent.Substring(nameBegin + 1, nameEnd - nameBegin - 1);
 						
 						// Drops the 4-character ".mod" extension, so "big.mod" gives "big".
 						// Mods[k] matches combo item k, and slot 0 is "default".
@@ -530,7 +531,7 @@ namespace launcher
 					}
 					
 					string executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "/../../../";
-					myArgs = myArgs + " -mount=" + executablePath;
+					myArgs = myArgs + " -mount=\"" + executablePath + "\"";
 					
 					// The launch target is relative to OsPath. The link type hands "arg" on
 					// unchanged.

@@ -45,11 +45,13 @@ namespace launcher.Tests
 		[Fact]
 		public void ModComboBoxShowsDefaultThenEachModByNameOrStem()
 		{
-			using (LauncherForm form = BuildWithGame("../stubs/game")) {
+			// unnamed.mod has no name key at all.
+			TestLauncher.WriteFolder("mod", "big.mod", "version = \"1\"\nname = \"Big\"\n", "plain.mod", "name = \"\"\n", "unnamed.mod", "version = 1\n");
+			using (LauncherForm form = TestLauncher.Build(@"{ ""objects"": [ { ""comboBox"": { ""function"": ""mod"" } } ] }")) {
 				ComboBox combo = TestLauncher.Find<ComboBox>(form, "modComboBox");
 				Assert.Equal("Default", combo.Items[0]);
 				Assert.Equal(0, combo.SelectedIndex);
-				Assert.Equal(new object[] { "Big", "plain" }, combo.Items.Cast<object>().Skip(1).OrderBy(item => item));
+				Assert.Equal(new object[] { "Big", "plain", "unnamed" }, combo.Items.Cast<object>().Skip(1).OrderBy(item => item));
 			}
 		}
 

@@ -16,8 +16,6 @@ namespace launcher.Tests
 		public static LauncherForm Build(string config)
 		{
 			Directory.CreateDirectory(BasePath + "launcher");
-			// LauncherForm's constructor leaves the config open, so it is replaced rather than rewritten.
-			File.Delete(BasePath + "launcher/maclauncher.cfg");
 			File.WriteAllText(BasePath + "launcher/maclauncher.cfg", config);
 			return new LauncherForm();
 		}
@@ -42,8 +40,9 @@ namespace launcher.Tests
 		public static string WriteScript(string name, string body)
 		{
 			string path = "launcher/" + name;
+			Directory.CreateDirectory(BasePath + "launcher");
 			File.WriteAllText(BasePath + path, "#!/bin/sh\n" + body + "\n");
-			Process.Start("chmod", "+x " + BasePath + path).WaitForExit();
+			Process.Start("chmod", "+x \"" + BasePath + path + "\"").WaitForExit();
 			return path;
 		}
 
