@@ -388,8 +388,8 @@ namespace launcher
 				int im = 0;
 				
 				Mods[im++] = "default";
-				foreach(FileInfo mods in modFileInfo) {
-					FileStream modStream = mods.Open( FileMode.Open, FileAccess.Read );
+				foreach(FileInfo modFile in modFileInfo) {
+					FileStream modStream = modFile.Open( FileMode.Open, FileAccess.Read );
 					
 					if( modStream.CanRead ) {
 						byte[] readBuffer = new byte[modStream.Length];
@@ -404,18 +404,18 @@ namespace launcher
 						
 						// Drops the 4-character ".mod" extension, so "big.mod" gives "big".
 						// Mods[k] matches combo item k, and slot 0 is "default".
-						Mods[im++] = mods.Name.Substring(0, mods.Name.Length - 4);
+						Mods[im++] = modFile.Name.Substring(0, modFile.Name.Length - 4);
 						
 						// adding mod name or filename as mod name
 						if (theModName != "" ) {
 							modComboBox.Items.Add(theModName);
 						} else {
-							modComboBox.Items.Add(mods.Name.Substring(0, mods.Name.Length - 4));
+							modComboBox.Items.Add(modFile.Name.Substring(0, modFile.Name.Length - 4));
 						}
 						
 					} else {
 						// adding filename as mod namee
-						modComboBox.Items.Add(mods.Name.Substring(0, mods.Name.Length - 4));
+						modComboBox.Items.Add(modFile.Name.Substring(0, modFile.Name.Length - 4));
 					}
 
 					modStream.Close();
