@@ -393,7 +393,7 @@ namespace launcher
 					
 					if( modStream.CanRead ) {
 						byte[] readBuffer = new byte[modStream.Length];
-						int fileLength = modStream.Read(readBuffer, 0, (int)modStream.Length);
+						modStream.Read(readBuffer, 0, (int)modStream.Length);
 						string fileContent = System.Text.Encoding.ASCII.GetString(readBuffer);
 						// The display name is the text between the first two double quotes after
 						// the first "name". For example, name = "Big" gives Big; without them the name is empty.
